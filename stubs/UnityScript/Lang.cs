@@ -1,0 +1,28 @@
+// Stand-in for UnityScript's runtime library (not the real one): the dynamic Array and the
+// iteration helpers that code turned from UnityScript into C# calls.
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityScript.Lang
+{
+    public class Array : IEnumerable
+    {
+        readonly List<object> items;
+        public Array() { items = new List<object>(); }
+        Array(IEnumerable<object> items) { this.items = items.ToList(); }
+        public int length => items.Count;
+        public object this[int index] { get => items[index]; set => items[index] = value; }
+        public void Add(object item) => items.Add(item);
+        public void Remove(object item) => items.Remove(item);
+        public Array slice(int start) => new Array(items.Skip(start));
+        public IEnumerator GetEnumerator() => items.GetEnumerator();
+    }
+
+    public static class UnityRuntimeServices
+    {
+        public static IEnumerator GetEnumerator(object obj) => ((IEnumerable)obj).GetEnumerator();
+        // Writes a changed loop variable back into a value-type collection; these are all references.
+        public static void Update(IEnumerator iterator, object value) { }
+    }
+}
