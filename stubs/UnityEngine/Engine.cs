@@ -37,7 +37,7 @@ namespace UnityEngine
         {
             Time.deltaTime = Time.timeScale / 60f;
             Time.time += Time.deltaTime;
-            List<MonoBehaviour> fresh = Live().Where(started.Add).ToList();
+            List<MonoBehaviour> fresh = Live(true).Where(started.Add).ToList();
             foreach (MonoBehaviour b in fresh) Call(b, "Awake");
             foreach (MonoBehaviour b in fresh) if (Call(b, "Start") is IEnumerator routine) Step(b, routine);
             Overlaps();
@@ -54,7 +54,9 @@ namespace UnityEngine
             Input.click = null;
         }
 
-        static List<MonoBehaviour> Live() => objects.Where(o => o.live).SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
+        // A behaviour made during the frame waits for its Start in the next one.
+        static List<MonoBehaviour> Live(bool fresh = false) =>
+            objects.Where(o => o.live).SelectMany(o => o.components.OfType<MonoBehaviour>()).Where(b => fresh || started.Contains(b)).ToList();
 
         // The scripts' messages are found by name, as Unity finds them.
         static object Call(MonoBehaviour b, string message, params object[] args) =>
