@@ -176,8 +176,7 @@ public class PlayerControl : MonoBehaviour
        moveJoystick.active = true;
        punchPad.active = true;
        kickPad.active = true;
-        // After a reset the hero always has the gun, so the punch input shoots.
-        hasGun = true;
+        hasGun = false;
         alive = true;
     }
 
