@@ -81,7 +81,9 @@ public static class Scene
         Add<ObliqueNear>(mainCamera).plane = Make("Floor", Vector3.zero).transform;
         GameObject followCamera = Make("Follow Camera", new Vector3(0, 3, -3));
         Add<Camera>(followCamera);
-        Add<SmoothFollow>(followCamera).target = player.transform;
+        SmoothFollow smoothFollow = Add<SmoothFollow>(followCamera);
+        smoothFollow.target = player.transform;
+        smoothFollow.rotationDamping = 3;
         Add<FollowTransform>(Make("Shadow", Vector3.zero)).targetTransform = player.transform;
         Add<ObjectSpin>(Make("Spinner", Vector3.zero)).DegreesY = 90;
         return game;
