@@ -324,11 +324,13 @@ public class JobTests
     }
 
     [Fact]
-    public void Job15_HomeGoesBackToTheTitle()
+    public void Job15_HomeGoesBackToTheTitleFromTheGameOverWithTheStoredHighScore()
     {
+        PlayerPrefs.SetInt("HighScore", 70);
         Play();
         Fall();
         Run("wait 3.1");
+        Assert.True(Drew("customScoreLabel", "70"));
         Said();
         Run("click 100 620");
         Assert.Equal("title", game.gameState);

@@ -142,7 +142,7 @@ namespace UnityEngine
             if (Vector3.Distance(target, position) > 0) rotation = Quaternion.LookRotation(target - position, Vector3.up);
         }
 
-        public Transform Find(string name) => children.FirstOrDefault(c => c.name == name && !c.gameObject.isDestroyed);
+        public Transform Find(string name) => children.FirstOrDefault(c => c.name == name);
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
     }
 }
