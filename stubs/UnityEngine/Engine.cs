@@ -11,7 +11,7 @@ namespace UnityEngine
     {
         internal static readonly List<GameObject> objects = new List<GameObject>();
         static readonly HashSet<MonoBehaviour> started = new HashSet<MonoBehaviour>();
-        static List<(MonoBehaviour owner, IEnumerator routine, float until)> coroutines = new List<(MonoBehaviour, IEnumerator, float)>();
+        static readonly List<(MonoBehaviour owner, IEnumerator routine, float until)> coroutines = new List<(MonoBehaviour, IEnumerator, float)>();
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
         public static IEnumerable<GameObject> Objects => objects;
@@ -43,7 +43,7 @@ namespace UnityEngine
             Overlaps();
             foreach (MonoBehaviour b in Live()) Call(b, "Update");
             var due = coroutines.Where(c => c.until <= Time.time).ToList();
-            coroutines = coroutines.Except(due).ToList();
+            coroutines.RemoveAll(due.Contains);
             foreach (var c in due) if (c.owner.gameObject.live) Step(c.owner, c.routine);
             foreach (MonoBehaviour b in Live()) Call(b, "LateUpdate");
             foreach (MonoBehaviour b in Live()) if (b.camera != null) Call(b, "OnPreCull");

@@ -12,7 +12,7 @@ namespace UnityScript.Lang
         public Array() { items = new List<object>(); }
         Array(IEnumerable<object> items) { this.items = items.ToList(); }
         public int length => items.Count;
-        public object this[int index] { get => items[index]; set => items[index] = value; }
+        public object this[int index] => items[index];
         public void Add(object item) => items.Add(item);
         public void Remove(object item) => items.Remove(item);
         public Array slice(int start) => new Array(items.Skip(start));
