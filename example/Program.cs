@@ -52,6 +52,7 @@ public static class Program
         Console.WriteLine($"  player {p.position} facing {p.forward} clip {hero.animation.clip} gun {(p.Find("______04").active ? "shown" : "hidden")}");
         foreach (GameObject o in Engine.Objects.Where(o => o.GetComponent(typeof(Camera)) != null))
             Console.WriteLine($"  camera {o.name} {o.transform.position}");
+        Console.WriteLine($"  shadow {GameObject.Find("Shadow").transform.position}  spinner turned {GameObject.Find("Spinner").transform.eulerAngles}");
         foreach (GameObject o in Engine.Objects.Where(o => o.live && o.name.EndsWith("(Clone)")))
             Console.WriteLine($"  object {o.name} {o.transform.position}");
     }
