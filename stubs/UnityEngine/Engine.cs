@@ -79,20 +79,20 @@ namespace UnityEngine
                     if (a.isTrigger || b.isTrigger)
                     {
                         now.Add((a, b));
-                        if (!touching.Contains((a, b))) Send(a, b, "OnTriggerEnter", "OnTriggerEnter");
-                        Send(a, b, "OnTriggerStay", "OnTriggerStay");
+                        if (!touching.Contains((a, b))) Send(a, b, "OnTriggerEnter", true);
+                        Send(a, b, "OnTriggerStay", true);
                     }
-                    else Send(a, b, "OnCollisionStay", null);
+                    else Send(a, b, "OnCollisionStay", false);
                 }
             touching = now;
         }
 
         // Tells each side of an overlapping pair of the other: its Collider, or for a collision a Collision.
-        static void Send(Collider a, Collider b, string message, string trigger)
+        static void Send(Collider a, Collider b, string message, bool trigger)
         {
             foreach ((Collider self, Collider other) in new[] { (a, b), (b, a) })
                 foreach (MonoBehaviour m in self.gameObject.components.OfType<MonoBehaviour>().ToList())
-                    Call(m, message, trigger != null ? other : new Collision { transform = other.transform });
+                    Call(m, message, trigger ? other : new Collision { transform = other.transform });
         }
     }
 
