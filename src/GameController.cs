@@ -219,7 +219,9 @@ public class GameController : MonoBehaviour
  {
   if ((thingHit.tag == "Player") && ((playerControl.kickTime > 0) || (playerControl.punchTime > 0)) || (thingHit.tag == "bullet"))
   {
-   ((EnemyControl)enemy.GetComponent(typeof(EnemyControl))).Stunned();
+   EnemyControl enemyControl = (EnemyControl)enemy.GetComponent(typeof(EnemyControl));
+   float enemyLives = enemyControl.lives;
+   enemyControl.Stunned();
    if (thingHit.tag == "Player")
    {
     enemy.rigidbody.AddRelativeForce(Vector3.forward * -10000);
@@ -229,7 +231,10 @@ public class GameController : MonoBehaviour
     enemy.rigidbody.AddRelativeForce(Vector3.forward * -5000);
     UnityEngine.Object.Destroy(thingHit.gameObject);
    }
-   score += 10;
+   if (enemyControl.lives < enemyLives)
+   {
+    score += 10;
+   }
   }
  }
 

@@ -223,6 +223,7 @@ public class JobTests
         Assert.False(car.Find("RocketMan").active);
         Assert.True(car.Find("Fire").active);
         Assert.Single(Spawned("DeathEffect"));
+        Assert.True(Drew("customScoreLabel", "SCORE: 30"));
         Run("wait 4");
         Assert.False((bool)car);
         Assert.Equal(1, game.enemies.length);
