@@ -387,7 +387,11 @@ public class JobTests
             Assert.Equal(height == 0, Math.Abs(clip.z / clip.w + 1) < 0.001f);
         }
 
-        ((SmoothFollow)follow.GetComponent(typeof(SmoothFollow))).target = null;
+        SmoothFollow smoothFollow = (SmoothFollow)follow.GetComponent(typeof(SmoothFollow));
+        smoothFollow.lookAtAngle = 30;
+        Run("wait 3");
+        Assert.Equal(30f, follow.eulerAngles.y, 0);
+        smoothFollow.target = null;
         Vector3 stays = follow.position;
         Run("wait 1");
         Assert.Equal(stays, follow.position);
