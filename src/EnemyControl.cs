@@ -175,7 +175,7 @@ public class EnemyControl : MonoBehaviour
                 this.transform.Find("RocketMan").active = false;
                 this.rigidbody.constraints = RigidbodyConstraints.None;
                 this.rigidbody.AddForce((float) UnityEngine.Random.Range(250000, 500000), (float) UnityEngine.Random.Range(250000, 500000), (float) UnityEngine.Random.Range(-250000, -500000));
-                this.rigidbody.AddTorque((float) UnityEngine.Random.Range(2500000, 500000), (float) UnityEngine.Random.Range(250000, 500000), (float) UnityEngine.Random.Range(-250000, -500000));
+                this.rigidbody.AddTorque((float) UnityEngine.Random.Range(250000, 500000), (float) UnityEngine.Random.Range(250000, 500000), (float) UnityEngine.Random.Range(-250000, -500000));
                 this.transform.Find("Fire").active = true;
             }
             AudioSource.PlayClipAtPoint(this.deathSound, this.transform.position);
