@@ -66,26 +66,17 @@ public class GameController : MonoBehaviour
   player = GameObject.Find("Player").transform;
   playerControl = ((PlayerControl)player.GetComponent(typeof(PlayerControl)));
   playerGun = FindTransform(player, "______04");
-  System.Collections.IEnumerator iterator = UnityRuntimeServices.GetEnumerator(spawnPoints);
-  while (iterator.MoveNext())
+  foreach (Transform spawnLocation in spawnPoints)
   {
-   Transform spawnLocation = (Transform)iterator.Current;
    spawnLocations.Add(spawnLocation);
-   UnityRuntimeServices.Update(iterator, spawnLocation);
   }
-  System.Collections.IEnumerator iterator2 = UnityRuntimeServices.GetEnumerator(pickupPoints);
-  while (iterator2.MoveNext())
+  foreach (Transform pickupLocation in pickupPoints)
   {
-   Transform pickupLocation = (Transform)iterator2.Current;
    pickupLocations.Add(pickupLocation);
-   UnityRuntimeServices.Update(iterator2, pickupLocation);
   }
-  System.Collections.IEnumerator iterator3 = UnityRuntimeServices.GetEnumerator(carSpawnPoints);
-  while (iterator3.MoveNext())
+  foreach (Transform carSpawnLocation in carSpawnPoints)
   {
-   Transform carSpawnLocation = (Transform)iterator3.Current;
    carSpawnLocations.Add(carSpawnLocation);
-   UnityRuntimeServices.Update(iterator3, carSpawnLocation);
   }
   customScoreLabel.fontSize = (int)((float)customScoreLabel.fontSize * ((float)Screen.width / 1024f));
   playerOriginalPosition = player.position;
@@ -115,23 +106,15 @@ public class GameController : MonoBehaviour
 
  public virtual void ResetWorld()
  {
-  System.Collections.IEnumerator iterator = UnityRuntimeServices.GetEnumerator(enemies.slice(0));
-  while (iterator.MoveNext())
+  foreach (Transform enemy in enemies.slice(0))
   {
-   Transform enemy = (Transform)iterator.Current;
    enemies.Remove(enemy);
-   UnityRuntimeServices.Update(iterator, enemy);
    Destroy(enemy.gameObject);
-   UnityRuntimeServices.Update(iterator, enemy);
   }
-  System.Collections.IEnumerator iterator2 = UnityRuntimeServices.GetEnumerator(spawnedItems.slice(0));
-  while (iterator2.MoveNext())
+  foreach (Transform item in spawnedItems.slice(0))
   {
-   Transform item = (Transform)iterator2.Current;
    spawnedItems.Remove(item);
-   UnityRuntimeServices.Update(iterator2, item);
    Destroy(item.gameObject);
-   UnityRuntimeServices.Update(iterator2, item);
   }
   playerControl.ResetGame();
  }

@@ -1,5 +1,4 @@
-// Stand-in for UnityScript's runtime library (not the real one): the dynamic Array and the
-// iteration helpers that code turned from UnityScript into C# calls.
+// Stand-in for UnityScript's runtime library (not the real one): the dynamic Array.
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,12 +16,5 @@ namespace UnityScript.Lang
         public void Remove(object item) => items.Remove(item);
         public Array slice(int start) => new Array(items.Skip(start));
         public IEnumerator GetEnumerator() => items.GetEnumerator();
-    }
-
-    public static class UnityRuntimeServices
-    {
-        public static IEnumerator GetEnumerator(object obj) => ((IEnumerable)obj).GetEnumerator();
-        // Writes a changed loop variable back into a value-type collection; these are all references.
-        public static void Update(IEnumerator iterator, object value) { }
     }
 }
