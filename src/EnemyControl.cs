@@ -63,7 +63,7 @@ public class EnemyControl : MonoBehaviour
                     }
                     else if (this.enemyType == 1) {
                         this.transform.Find("RocketMan").animation.Play("player_rocket_attack");
-                        Transform o = (Transform) UnityEngine.Object.Instantiate(this.projectilePrefab, this.transform.Find("RocketMan").position + Vector3.up, this.transform.rotation);
+                        Transform o = UnityEngine.Object.Instantiate(this.projectilePrefab, this.transform.Find("RocketMan").position + Vector3.up, this.transform.rotation);
                         ((MissileControl) o.GetComponent(typeof(MissileControl))).target = this.player.position;
                     }
                     if (this.enemyType != 1) {
@@ -174,8 +174,8 @@ public class EnemyControl : MonoBehaviour
             if (this.enemyType == 1) {
                 this.transform.Find("RocketMan").active = false;
                 this.rigidbody.constraints = RigidbodyConstraints.None;
-                this.rigidbody.AddForce((float) UnityEngine.Random.Range(250000, 500000), (float) UnityEngine.Random.Range(250000, 500000), (float) UnityEngine.Random.Range(-250000, -500000));
-                this.rigidbody.AddTorque((float) UnityEngine.Random.Range(250000, 500000), (float) UnityEngine.Random.Range(250000, 500000), (float) UnityEngine.Random.Range(-250000, -500000));
+                this.rigidbody.AddForce(UnityEngine.Random.Range(250000, 500000), UnityEngine.Random.Range(250000, 500000), UnityEngine.Random.Range(-250000, -500000));
+                this.rigidbody.AddTorque(UnityEngine.Random.Range(250000, 500000), UnityEngine.Random.Range(250000, 500000), UnityEngine.Random.Range(-250000, -500000));
                 this.transform.Find("Fire").active = true;
             }
             AudioSource.PlayClipAtPoint(this.deathSound, this.transform.position);

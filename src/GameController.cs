@@ -78,13 +78,13 @@ public class GameController : MonoBehaviour
   {
    carSpawnLocations.Add(carSpawnLocation);
   }
-  customScoreLabel.fontSize = (int)((float)customScoreLabel.fontSize * ((float)Screen.width / 1024f));
+  customScoreLabel.fontSize = (int)(customScoreLabel.fontSize * (Screen.width / 1024f));
   playerOriginalPosition = player.position;
   Rect inset = instructions.guiTexture.pixelInset;
-  inset.width = (float)Screen.width;
+  inset.width = Screen.width;
   instructions.guiTexture.pixelInset = inset;
   inset = instructions.guiTexture.pixelInset;
-  inset.height = (float)Screen.height;
+  inset.height = Screen.height;
   instructions.guiTexture.pixelInset = inset;
   if (PlayerPrefs.HasKey("mute") && PlayerPrefs.GetInt("mute") == 1)
   {
@@ -166,7 +166,7 @@ public class GameController : MonoBehaviour
     gunSpawnTimer -= Time.deltaTime;
     if (!(gunSpawnTimer > 0))
     {
-     Transform item = (Transform)Instantiate((UnityEngine.Object)pickupPrefabs[UnityEngine.Random.Range(0, pickupPrefabs.Length)], FindItemSpawnPoint().position + Vector3.up, transform.rotation);
+     Transform item = Instantiate(pickupPrefabs[UnityEngine.Random.Range(0, pickupPrefabs.Length)], FindItemSpawnPoint().position + Vector3.up, transform.rotation);
      spawnedItems.Add(item);
      AudioSource.PlayClipAtPoint(itemSpawnSound, transform.position);
      gunSpawnTimer = 10;
@@ -259,7 +259,7 @@ public class GameController : MonoBehaviour
   {
    spawnPoint = FindCarSpawnPoint();
   }
-  Transform enemy = (Transform)Instantiate((UnityEngine.Object)enemyPrefab, spawnPoint.position, transform.rotation);
+  Transform enemy = Instantiate(enemyPrefab, spawnPoint.position, transform.rotation);
   enemies.Add(enemy);
  }
 
@@ -354,7 +354,7 @@ public class GameController : MonoBehaviour
   bool flag = true;
   if ((gameState == "paused") || (gameState == "play"))
   {
-   if (GUI.Button(new Rect((float)Screen.width - 210.1f * (float)Screen.width / 2048f, 9.4f * (float)Screen.height / 1536f, (float)(191 * Screen.width / 2048), (float)(188 * Screen.height / 1536)), string.Empty, pauseButtonStyle))
+   if (GUI.Button(new Rect(Screen.width - 210.1f * Screen.width / 2048f, 9.4f * Screen.height / 1536f, 191 * Screen.width / 2048, 188 * Screen.height / 1536), string.Empty, pauseButtonStyle))
    {
     if (gameState == "paused")
     {
@@ -375,28 +375,28 @@ public class GameController : MonoBehaviour
    GUI.Box(new Rect(Screen.width * 0.016f, Screen.height * 0.016f, 300 * Screen.width / 1024f, 100 * Screen.width / 1024f), "SCORE: " + score, customScoreLabel);
    for (int i = 0; i < lives; i++)
    {
-    Rect position = new Rect((float)Screen.width / 2f + (float)i * 110 * 1.5f * (float)Screen.width / 2048f, 40 * (float)Screen.height / 1536f, 160 * Screen.width / 2048f, 160 * Screen.height / 1536f);
+    Rect position = new Rect(Screen.width / 2f + i * 110 * 1.5f * Screen.width / 2048f, 40 * Screen.height / 1536f, 160 * Screen.width / 2048f, 160 * Screen.height / 1536f);
     GUI.Box(position, string.Empty, playerLifeStyle);
    }
    if ((gameState == "paused") || (instructionsFadeTime > 0))
    {
-    GUI.Box(new Rect(0, 0, (float)Screen.width, (float)Screen.height), string.Empty, instructionsStyle);
+    GUI.Box(new Rect(0, 0, Screen.width, Screen.height), string.Empty, instructionsStyle);
    }
   }
   if (gameState == "title")
   {
-   GUI.Box(new Rect((float)(Screen.width * 1 / 6), 0, (float)(Screen.width * 2 / 3), (float)(Screen.height * 3 / 4)), string.Empty, titleStyle);
-   if (GUI.Button(new Rect((float)(1217 * Screen.width / 2048), (float)(1072 * Screen.height / 1536), (float)(300 * Screen.width / 1024), (float)(66 * Screen.height / 768)), string.Empty, playButtonStyle))
+   GUI.Box(new Rect(Screen.width * 1 / 6, 0, Screen.width * 2 / 3, Screen.height * 3 / 4), string.Empty, titleStyle);
+   if (GUI.Button(new Rect(1217 * Screen.width / 2048, 1072 * Screen.height / 1536, 300 * Screen.width / 1024, 66 * Screen.height / 768), string.Empty, playButtonStyle))
    {
     ResetGame();
     AudioSource.PlayClipAtPoint(clickSound, transform.position);
    }
-   if (GUI.Button(new Rect((float)(1217 * Screen.width / 2048), (float)(1280 * Screen.height / 1536), (float)(300 * Screen.width / 1024), (float)(66 * Screen.height / 768)), string.Empty, moreGamesButtonStyle))
+   if (GUI.Button(new Rect(1217 * Screen.width / 2048, 1280 * Screen.height / 1536, 300 * Screen.width / 1024, 66 * Screen.height / 768), string.Empty, moreGamesButtonStyle))
    {
     AudioSource.PlayClipAtPoint(clickSound, transform.position);
     AppLovin.ShowInterstitial();
    }
-   if (GUI.Button(new Rect(Screen.width - 132f * (float)Screen.width / 2048f, 7.8f * (float)Screen.height / 1536f, (float)(120 * Screen.width / 2048), (float)(156 * Screen.height / 1536)), string.Empty, musicToggleButtonStyle))
+   if (GUI.Button(new Rect(Screen.width - 132f * Screen.width / 2048f, 7.8f * Screen.height / 1536f, 120 * Screen.width / 2048, 156 * Screen.height / 1536), string.Empty, musicToggleButtonStyle))
    {
     if (PlayerPrefs.HasKey("mute") && (PlayerPrefs.GetInt("mute") == 1))
     {
@@ -414,23 +414,23 @@ public class GameController : MonoBehaviour
   }
   if (gameState == "gameover")
   {
-   GUI.Box(new Rect(0, 0, (float)Screen.width, (float)Screen.height), string.Empty, gameOverStyle);
+   GUI.Box(new Rect(0, 0, Screen.width, Screen.height), string.Empty, gameOverStyle);
    if (displayLabel == flag)
    {
-    GUI.Label(new Rect((float)(656 * Screen.width / 1024), 500 * Screen.height / 768f, 384 * Screen.width / 1536f, 150 * Screen.height / 2048f), string.Empty + score, customScoreLabel);
+    GUI.Label(new Rect(656 * Screen.width / 1024, 500 * Screen.height / 768f, 384 * Screen.width / 1536f, 150 * Screen.height / 2048f), string.Empty + score, customScoreLabel);
    }
-   GUI.Label(new Rect((float)(656 * Screen.width / 1024), (float)(368 * Screen.height / 768), 384 * Screen.width / 1536f, 150 * Screen.height / 2048f), string.Empty + highScore, customScoreLabel);
-   if (GUI.Button(new Rect(Screen.width * 0.6f, Screen.height * 0.78f, (float)(400 * Screen.width / 1024), (float)(100 * Screen.width / 1024)), string.Empty, customPlayAgainButton))
+   GUI.Label(new Rect(656 * Screen.width / 1024, 368 * Screen.height / 768, 384 * Screen.width / 1536f, 150 * Screen.height / 2048f), string.Empty + highScore, customScoreLabel);
+   if (GUI.Button(new Rect(Screen.width * 0.6f, Screen.height * 0.78f, 400 * Screen.width / 1024, 100 * Screen.width / 1024), string.Empty, customPlayAgainButton))
    {
     ResetGame();
     AudioSource.PlayClipAtPoint(clickSound, transform.position);
    }
-   if (GUI.Button(new Rect(Screen.width * 0.2f, Screen.height * 0.78f, (float)(400 * Screen.width / 1024), (float)(100 * Screen.width / 1024)), string.Empty, customFreeGamesButton))
+   if (GUI.Button(new Rect(Screen.width * 0.2f, Screen.height * 0.78f, 400 * Screen.width / 1024, 100 * Screen.width / 1024), string.Empty, customFreeGamesButton))
    {
     AppLovin.ShowInterstitial();
     AudioSource.PlayClipAtPoint(clickSound, transform.position);
    }
-   if (GUI.Button(new Rect(Screen.width * 0.05f, Screen.height * 0.75f, (float)(128 * Screen.width / 1024), (float)(128 * Screen.width / 1024)), string.Empty, customHomeButton))
+   if (GUI.Button(new Rect(Screen.width * 0.05f, Screen.height * 0.75f, 128 * Screen.width / 1024, 128 * Screen.width / 1024), string.Empty, customHomeButton))
    {
     gameState = "title";
     AppLovin.ShowInterstitial();

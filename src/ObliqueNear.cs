@@ -33,7 +33,7 @@ public class ObliqueNear : MonoBehaviour {
 		Vector3 localPosition = cam2.MultiplyPoint(plane.position);
 		Vector3 localNormal = cam2.MultiplyVector(-Vector3.up);
 		localNormal.Normalize();
-		Vector4 clipPlane = (Vector4)localNormal;
+		Vector4 clipPlane = localNormal;
 		// w = -dot(n, p) puts the plane through plane.position, with world down as its normal.
 		clipPlane.w = -Vector3.Dot(localNormal, localPosition);
 
