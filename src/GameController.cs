@@ -351,7 +351,6 @@ public class GameController : MonoBehaviour
 
  public virtual void OnGUI()
  {
-  bool flag = true;
   if ((gameState == "paused") || (gameState == "play"))
   {
    if (GUI.Button(new Rect(Screen.width - 210.1f * Screen.width / 2048f, 9.4f * Screen.height / 1536f, 191 * Screen.width / 2048, 188 * Screen.height / 1536), string.Empty, pauseButtonStyle))
@@ -415,7 +414,7 @@ public class GameController : MonoBehaviour
   if (gameState == "gameover")
   {
    GUI.Box(new Rect(0, 0, Screen.width, Screen.height), string.Empty, gameOverStyle);
-   if (displayLabel == flag)
+   if (displayLabel)
    {
     GUI.Label(new Rect(656 * Screen.width / 1024, 500 * Screen.height / 768f, 384 * Screen.width / 1536f, 150 * Screen.height / 2048f), string.Empty + score, customScoreLabel);
    }

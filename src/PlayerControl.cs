@@ -113,7 +113,7 @@ public class PlayerControl : MonoBehaviour
                     kickTime = 1;
                     
                     AudioSource.PlayClipAtPoint(kickSound, transform.position);
-                    Transform anim = Instantiate(kickEffect, transform.position , transform.rotation) as Transform;
+                    Instantiate(kickEffect, transform.position , transform.rotation);
                     actionTime = 2.5f;
                 }
 
