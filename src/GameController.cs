@@ -140,7 +140,7 @@ public class GameController : MonoBehaviour
   if ((instructionsFadeTime > 0) && (gameState == "demo"))
   {
    instructionsFadeTime -= Time.deltaTime;
-   if (!(instructionsFadeTime > 0))
+   if (instructionsFadeTime <= 0)
    {
     instructions.active = false;
     gameState = "play";
@@ -149,7 +149,7 @@ public class GameController : MonoBehaviour
   if (endGameTimer > 0)
   {
    endGameTimer -= Time.deltaTime;
-   if (!(endGameTimer > 0))
+   if (endGameTimer <= 0)
    {
     ActualEndGame();
    }
@@ -164,7 +164,7 @@ public class GameController : MonoBehaviour
    if (gunSpawnTimer > 0)
    {
     gunSpawnTimer -= Time.deltaTime;
-    if (!(gunSpawnTimer > 0))
+    if (gunSpawnTimer <= 0)
     {
      Transform item = Instantiate(pickupPrefabs[UnityEngine.Random.Range(0, pickupPrefabs.Length)], FindItemSpawnPoint().position + Vector3.up, transform.rotation);
      spawnedItems.Add(item);
@@ -175,7 +175,7 @@ public class GameController : MonoBehaviour
    if (gunTimer > 0)
    {
     gunTimer -= Time.deltaTime;
-    if (!(gunTimer > 0))
+    if (gunTimer <= 0)
     {
      playerControl.hasGun = false;
      playerGun.active = false;
@@ -184,14 +184,14 @@ public class GameController : MonoBehaviour
    if (enemySpawnTime > 0)
    {
     enemySpawnTime -= Time.deltaTime;
-    if (!(enemySpawnTime > 0))
+    if (enemySpawnTime <= 0)
     {
      SpawnEnemy();
      SpawnEnemy();
      enemySpawnTime = initialEnemySpawnTime;
     }
    }
-   if (!(player.position.y >= -10))
+   if (player.position.y < -10)
    {
     EndGame();
    }
@@ -224,7 +224,7 @@ public class GameController : MonoBehaviour
  public virtual Transform FindItemSpawnPoint()
  {
   Transform itemSpawnPoint = (Transform)pickupLocations[(UnityEngine.Random.Range(0, pickupLocations.length))];
-  if (!(Vector3.Distance(itemSpawnPoint.position, player.position) >= 10))
+  if (Vector3.Distance(itemSpawnPoint.position, player.position) < 10)
   {
    itemSpawnPoint = FindItemSpawnPoint();
   }
@@ -234,7 +234,7 @@ public class GameController : MonoBehaviour
  public virtual Transform FindSpawnPoint()
  {
   Transform spawnPoint = (Transform)spawnLocations[(UnityEngine.Random.Range(0, spawnLocations.length))];
-  if (!(Vector3.Distance(spawnPoint.position, player.position) >= 10))
+  if (Vector3.Distance(spawnPoint.position, player.position) < 10)
   {
    spawnPoint = FindSpawnPoint();
   }
@@ -244,7 +244,7 @@ public class GameController : MonoBehaviour
  public virtual Transform FindCarSpawnPoint()
  {
   Transform spawnPoint = (Transform)carSpawnLocations[(UnityEngine.Random.Range(0, carSpawnLocations.length))];
-  if (!(Vector3.Distance(spawnPoint.position, player.position) >= 10))
+  if (Vector3.Distance(spawnPoint.position, player.position) < 10)
   {
    spawnPoint = FindCarSpawnPoint();
   }
@@ -301,7 +301,7 @@ public class GameController : MonoBehaviour
  public virtual void EnemyHitPlayer()
  {
   lives--;
-  if ((lives <= 0) && (!(endGameTimer > 0) && (gameState == "play")))
+  if ((lives <= 0) && ((endGameTimer <= 0) && (gameState == "play")))
   {
    AudioSource.PlayClipAtPoint(loseLifeSound, transform.position);
    EndGame();

@@ -14,7 +14,7 @@ public class ParticleControl : MonoBehaviour
  public virtual void Update()
  {
   deathTimer -= Time.deltaTime;
-  if (!(deathTimer > 0))
+  if (deathTimer <= 0)
   {
    Destroy(gameObject);
   }
