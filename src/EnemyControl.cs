@@ -63,8 +63,8 @@ public class EnemyControl : MonoBehaviour
                     }
                     else if (this.enemyType == 1) {
                         this.transform.Find("RocketMan").animation.Play("player_rocket_attack");
-                        Transform o = UnityEngine.Object.Instantiate(this.projectilePrefab, this.transform.Find("RocketMan").position + Vector3.up, this.transform.rotation);
-                        ((MissileControl) o.GetComponent(typeof(MissileControl))).target = this.player.position;
+                        Transform projectile = UnityEngine.Object.Instantiate(this.projectilePrefab, this.transform.Find("RocketMan").position + Vector3.up, this.transform.rotation);
+                        ((MissileControl) projectile.GetComponent(typeof(MissileControl))).target = this.player.position;
                     }
                     if (this.enemyType != 1) {
                         this.gameController.EnemyHitPlayer();

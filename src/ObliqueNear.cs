@@ -28,16 +28,16 @@ public class ObliqueNear : MonoBehaviour {
 
 	public virtual void OnPreCull () 
 	{
-		Matrix4x4 cam = this.camera.projectionMatrix;
-		Matrix4x4 cam2 = this.camera.worldToCameraMatrix;
-		Vector3 localPosition = cam2.MultiplyPoint(plane.position);
-		Vector3 localNormal = cam2.MultiplyVector(-Vector3.up);
+		Matrix4x4 projection = this.camera.projectionMatrix;
+		Matrix4x4 worldToCamera = this.camera.worldToCameraMatrix;
+		Vector3 localPosition = worldToCamera.MultiplyPoint(plane.position);
+		Vector3 localNormal = worldToCamera.MultiplyVector(-Vector3.up);
 		localNormal.Normalize();
 		Vector4 clipPlane = localNormal;
 		// w = -dot(n, p) puts the plane through plane.position, with world down as its normal.
 		clipPlane.w = -Vector3.Dot(localNormal, localPosition);
 
 // Use the same clip plane for oblique projection matrix
-		this.camera.projectionMatrix = CalculateObliqueMatrix(cam, clipPlane);
+		this.camera.projectionMatrix = CalculateObliqueMatrix(projection, clipPlane);
 	}
 }
